@@ -48,7 +48,6 @@ namespace FindYourMac
 			{
 				// One beacon is sent at launch, before the first timer tick.
 				t = new System.Timers.Timer(p);
-				sb();
 				t.Elapsed += delegate {
 					// Elapsed runs on a thread-pool thread, which needs its own autorelease pool
 					// for the native calls made by sb.
@@ -58,6 +57,7 @@ namespace FindYourMac
 					}
 				};
 				t.Start();
+				sb();
 			}
 		}
 
@@ -113,7 +113,7 @@ namespace FindYourMac
 		~AppDelegate()
 		{
 			Console.WriteLine("Cleaning up AppDelegate...");
-			FindYourMacInterface.clmgr.StopUpdatingLocation();
+			FindYourMacInterface.clmgr?.StopUpdatingLocation();
 			if(t != null) 
 			{
 				t.Stop();
