@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+
+namespace FindYourMac.Tests
+{
+	// Runs the fym service stand-in on a free port; the app reaches it as its http_proxy.
+	public sealed class Service : IDisposable
+	{
+		static readonly string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/FymService/bin/Debug/net48/FymService.exe"));
+		readonly Process process;
+
+		public Service()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			Proxy = "http://127.0.0.1:" + port;
+			process = Process.Start(new ProcessStartInfo("mono", exe + " " + port) { UseShellExecute = false, RedirectStandardOutput = true });
+			process.StandardOutput.ReadLine();
+		}
+
+		public string Proxy { get; }
+
+		// The site that "View past locations" opens, fetched through the same proxy.
+		public string Page()
+		{
+			using (var client = new WebClient { Proxy = new WebProxy(Proxy) })
+				return client.DownloadString("http://fym.example");
+		}
+
+		public void Dispose() { process.Kill(); }
+	}
+}
