@@ -4,7 +4,6 @@
 // Usage: mono FymService.exe PORT; the app reaches it with http_proxy=http://127.0.0.1:PORT.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;

@@ -30,14 +30,15 @@ namespace MonoMac.AppKit
 			((NSApplicationDelegate)shared.GetNativeField("delegate")).FinishedLaunching(shared);
 			string line;
 			while ((line = Console.ReadLine()) != null)
-				Run(line.Split(new[] { ' ' }, 2)[0], line.Contains(" ") ? line.Substring(line.IndexOf(' ') + 1) : "");
+			{
+				string[] words = line.Split(new[] { ' ' }, 2);
+				Run(words[0], words.Length > 1 ? words[1] : "");
+			}
 		}
 
 		static void Run(string command, string argument)
 		{
 			NSWindow window = NSWindow.Shown;
-			string outlet = argument.Split(' ')[0];
-			NSTextField field = window?.Views.OfType<NSTextField>().FirstOrDefault(f => f.Outlet == outlet);
 			if (command == "menu")
 			{
 				NSMenuItem item = NSStatusBar.SystemStatusBar.Items.SelectMany(s => s.Menu.Items).FirstOrDefault(i => i.Title == argument);
@@ -54,10 +55,15 @@ namespace MonoMac.AppKit
 				if (button == null) Console.WriteLine("No button " + argument);
 				else button.Activated();
 			}
-			else if (command != "type") Console.WriteLine("Unknown command " + command);
-			else if (field == null) Console.WriteLine("No text field " + outlet);
-			else if (!field.Editable) Console.WriteLine(outlet + " is not editable.");
-			else field.StringValue = argument.Substring(outlet.Length).TrimStart(' ');
+			else if (command == "type")
+			{
+				string[] words = argument.Split(new[] { ' ' }, 2);
+				NSTextField field = window.Views.OfType<NSTextField>().FirstOrDefault(f => f.Outlet == words[0]);
+				if (field == null) Console.WriteLine("No text field " + words[0]);
+				else if (!field.Editable) Console.WriteLine(words[0] + " is not editable.");
+				else field.StringValue = words.Length > 1 ? words[1] : "";
+			}
+			else Console.WriteLine("Unknown command " + command);
 		}
 	}
 
