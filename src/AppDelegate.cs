@@ -49,11 +49,12 @@ namespace FindYourMac
 				// One beacon is sent at launch, before the first timer tick.
 				t = new System.Timers.Timer(p);
 				t.Elapsed += delegate {
-					// Elapsed runs on a thread-pool thread, which needs its own autorelease pool
-					// for the native calls made by sb.
+					// Elapsed runs on a thread-pool thread, which needs its own autorelease pool;
+					// sb runs on the main thread, whose run loop the location manager and the
+					// alerts need.
 					using(var pool = new NSAutoreleasePool())
 					{
-						sb();
+						InvokeOnMainThread(sb);
 					}
 				};
 				t.Start();

@@ -44,6 +44,8 @@ namespace FindYourMac
 
 		static void HandleClmgrFailed (object sender, NSErrorEventArgs e)
 		{
+			FindYourMacInterface.clmgr.StopUpdatingLocation();
+			FindYourMacInterface.clmgr.Dispose();
 			FindYourMacInterface.clmgr = null;
 			Console.WriteLine("No location for you!");
 		}
@@ -75,6 +77,8 @@ namespace FindYourMac
 					
 					Console.WriteLine("Location send and determined.");
 					
+					FindYourMacInterface.clmgr.StopUpdatingLocation();
+					FindYourMacInterface.clmgr.Dispose();
 					FindYourMacInterface.clmgr = null;
 				}
 			}

@@ -88,15 +88,15 @@ namespace FindYourMac.Tests
 		public void BeaconSendsTheLocationWithTheMachineName()
 		{
 			string home = SignedIn();
-			Assert.Contains("Location send and determined.", Run(home, "menu Send beacon\n").Output);
+			Assert.Contains("Location send and determined.", Run(home, "menu Send beacon\n", 3000).Output);
 			Assert.Equal(2, Stored());
 		}
 
 		[Fact]
 		public void BeaconWithoutLocationSendsNothing()
 		{
-			var run = Run(SignedIn(), "menu Send beacon\n", location: null);
-			Assert.Contains("No location for you!", run.Output);
+			var run = Run(SignedIn(), "menu Send beacon\n", 3000, null);
+			Assert.Equal(2, run.Output.Split('\n').Count(l => l == "No location for you!"));
 			Assert.DoesNotContain("ALERT Error", run.Output);
 			Assert.Equal(0, Stored());
 		}

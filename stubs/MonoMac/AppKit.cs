@@ -1,10 +1,11 @@
 // Stand-in for MonoMac's AppKit, so that the app runs off macOS: only the members the app calls.
-// The run loop reads typed commands from standard input (see README.md), alerts and opened
+// The run loop runs typed commands from standard input (see README.md), alerts and opened
 // addresses are printed, and nibs are loaded from the .xib files beside the exe.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using MonoMac.Foundation;
 using MonoMac.ObjCRuntime;
@@ -24,16 +25,22 @@ namespace MonoMac.AppKit
 			Stream output = Console.OpenStandardOutput();
 			GC.SuppressFinalize(output);
 			Console.SetOut(new StreamWriter(output) { AutoFlush = true });
+			MainLoop.Thread = Thread.CurrentThread;
 			XElement key = XDocument.Load(NSBundle.MainBundle.PathForResource("Info", "plist"))
 				.Descendants("key").First(k => k.Value == "NSMainNibFile");
 			Nib.Load(((XElement)key.NextNode).Value, shared);
 			((NSApplicationDelegate)shared.GetNativeField("delegate")).FinishedLaunching(shared);
-			string line;
-			while ((line = Console.ReadLine()) != null)
+			new Thread(() =>
 			{
-				string[] words = line.Split(new[] { ' ' }, 2);
-				Run(words[0], words.Length > 1 ? words[1] : "");
-			}
+				string line;
+				while ((line = Console.ReadLine()) != null)
+				{
+					string[] words = line.Split(new[] { ' ' }, 2);
+					MainLoop.Post(() => Run(words[0], words.Length > 1 ? words[1] : ""));
+				}
+				MainLoop.Post(null);
+			}) { IsBackground = true }.Start();
+			MainLoop.Run();
 		}
 
 		static void Run(string command, string argument)

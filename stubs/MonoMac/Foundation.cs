@@ -1,9 +1,11 @@
 // Stand-in for MonoMac's Foundation, so that the app runs off macOS: only the members the app
 // calls. The user defaults are kept in a plain file in the user's home folder.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 namespace MonoMac.Foundation
 {
@@ -44,7 +46,36 @@ namespace MonoMac.Foundation
 
 		public void SetNativeField(string name, NSObject value) { nativeFields[name] = value; }
 
+		// Runs the action on the main thread's run loop and waits until it has run.
+		public void InvokeOnMainThread(NSAction action)
+		{
+			if (Thread.CurrentThread == MainLoop.Thread) action();
+			else using (var done = new ManualResetEventSlim())
+			{
+				MainLoop.Post(() => { action(); done.Set(); });
+				done.Wait();
+			}
+		}
+
 		public void Dispose() { }
+	}
+
+	public delegate void NSAction();
+
+	// The main thread's run loop: typed commands, actions invoked on the main thread and location
+	// reports run on it one at a time, in the order they were posted, until a null action is posted.
+	static class MainLoop
+	{
+		static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+		internal static Thread Thread;
+
+		internal static void Post(Action action) { queue.Add(action); }
+
+		internal static void Run()
+		{
+			Action action;
+			while ((action = queue.Take()) != null) action();
+		}
 	}
 
 	public class NSString : NSObject
