@@ -18,14 +18,18 @@ namespace FindYourMac.Tests
 		}
 
 		// Input stays open for the given time after the commands, then the run loop ends.
-		public static (string Output, int ExitCode) Run(string home, string commands, int openMs = 0, string location = null, string proxy = null)
+		public static (string Output, int ExitCode) Run(string home, string commands, int openMs = 0, string location = null, Service service = null)
 		{
 			var info = new ProcessStartInfo("mono", exe) { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
 			info.EnvironmentVariables["HOME"] = home;
 			info.EnvironmentVariables.Remove("CLLOCATION");
 			if (location != null) info.EnvironmentVariables["CLLOCATION"] = location;
 			info.EnvironmentVariables.Remove("http_proxy");
-			if (proxy != null) info.EnvironmentVariables["http_proxy"] = proxy;
+			if (service != null)
+			{
+				info.EnvironmentVariables["http_proxy"] = service.Proxy;
+				info.EnvironmentVariables["XDG_CONFIG_HOME"] = service.Config;
+			}
 			using (Process process = Process.Start(info))
 			{
 				process.StandardInput.Write(commands);

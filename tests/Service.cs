@@ -6,7 +6,8 @@ using System.Net.Sockets;
 
 namespace FindYourMac.Tests
 {
-	// Runs the fym service stand-in on a free port; the app reaches it as its http_proxy.
+	// Runs the fym service stand-in on a free port; the app reaches it as its http_proxy and trusts
+	// its certificate through XDG_CONFIG_HOME.
 	public sealed class Service : IDisposable
 	{
 		static readonly string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/FymService/bin/Debug/net48/FymService.exe"));
@@ -19,11 +20,16 @@ namespace FindYourMac.Tests
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
 			Proxy = "http://127.0.0.1:" + port;
-			process = Process.Start(new ProcessStartInfo("mono", exe + " " + port) { UseShellExecute = false, RedirectStandardOutput = true });
+			var info = new ProcessStartInfo("mono", exe + " " + port) { UseShellExecute = false, RedirectStandardOutput = true };
+			info.EnvironmentVariables["XDG_CONFIG_HOME"] = Config = App.NewHome();
+			process = Process.Start(info);
 			process.StandardOutput.ReadLine();
 		}
 
 		public string Proxy { get; }
+
+		// The trust store that holds the stand-in's certificate for fym.example.
+		public string Config { get; }
 
 		// The site that "View past locations" opens, fetched through the same proxy.
 		public string Page()

@@ -17,7 +17,7 @@ namespace FindYourMac.Tests
 
 		string Login(string password) => "menu Preferences\ntype txtLogin_email " + email + "\ntype txtLogin_password " + password + "\nclick Login / Logout\n";
 
-		(string Output, int ExitCode) Run(string home, string commands, int openMs = 0, string location = Location) => App.Run(home, commands, openMs, location, service.Proxy);
+		(string Output, int ExitCode) Run(string home, string commands, int openMs = 0, string location = Location) => App.Run(home, commands, openMs, location, service);
 
 		string SignedIn(string commands = "")
 		{

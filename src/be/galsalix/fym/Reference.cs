@@ -21,7 +21,7 @@ namespace FindYourMac.be.galsalix.fym {
         private System.Threading.SendOrPostCallback addLocationOperationCompleted;
         
         public fym_service() {
-            this.Url = "http://fym.example/zeep.php";
+            this.Url = "https://fym.example/zeep.php";
         }
         
 		public fym_service(string url)
