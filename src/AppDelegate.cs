@@ -26,7 +26,7 @@ namespace FindYourMac
 		{
 			MainClass.initsett();
 			// The fallback is 900000 ms, which is 15 minutes. It is used when a stored part fails
-			// to parse.
+			// to parse or the interval overflows.
 			int p = 900000;
 			// The status item is 35 points wide.
 			statusItem = NSStatusBar.SystemStatusBar.CreateStatusItem(35);
@@ -35,15 +35,15 @@ namespace FindYourMac
 			mainWindowController = new MainWindowController();
 			try 
 			{
-				// For example, h=0, m=15, s=0 gives 900 seconds, times 1000 gives 900000 ms. Large
-				// hours can overflow the int arithmetic.
+				// For example, h=0, m=15, s=0 gives 900 seconds, times 1000 gives 900000 ms. More
+				// than about 596 hours overflows the int milliseconds.
 				p = int.Parse(NSUserDefaults.StandardUserDefaults["h"].ToString()) * 3600 +
 					int.Parse(NSUserDefaults.StandardUserDefaults["m"].ToString()) * 60 +
 						int.Parse(NSUserDefaults.StandardUserDefaults["s"].ToString());
-				p *= 1000;
+				p = checked(p * 1000);
 				Console.WriteLine("Period: " + p.ToString());
 			}
-			catch {}
+			catch { p = 900000; }
 			if(t == null)
 			{
 				// One beacon is sent at launch, before the first timer tick.

@@ -1,3 +1,4 @@
+using System;
 using MonoMac.Foundation;
 using MonoMac.AppKit;
 
@@ -15,15 +16,16 @@ namespace FindYourMac
 		
 		static void Main (string[] args)
 		{
-			// Any exception escaping the run loop is swallowed, so the process ends without a
-			// trace.
+			// Any exception escaping the run loop is printed to standard error before the process
+			// ends.
 			try 
 			{
 				NSApplication.Init ();
 				NSApplication.Main (args);
 			}
-			catch
+			catch (Exception e)
 			{
+				Console.Error.WriteLine(e);
 			}
 		}
 
