@@ -34,7 +34,8 @@ namespace FymService
 			Console.WriteLine("Listening on port " + args[0]);
 			while (true)
 				using (TcpClient client = listener.AcceptTcpClient())
-					Serve(client.GetStream(), false, certificate);
+					try { Serve(client.GetStream(), false, certificate); }
+					catch (Exception e) { Console.WriteLine("Connection dropped: " + e.Message); }
 		}
 
 		// Answers one request: CONNECT opens the HTTPS tunnel and serves the request inside it, GET
