@@ -12,7 +12,7 @@ namespace FindYourMac
 	[Register ("AppDelegate")]
 	public class AppDelegate : NSApplicationDelegate
 	{
-		public static System.Timers.Timer t;
+		public static System.Timers.Timer timer;
 		MainWindowController mainWindowController;
 		NSStatusItem statusItem;
 		NSMenu __mt_mnuStatus;
@@ -27,7 +27,7 @@ namespace FindYourMac
 			MainClass.initsett();
 			// The fallback is 900000 ms, which is 15 minutes. It is used when a stored part fails
 			// to parse or the interval overflows.
-			int p = 900000;
+			int period = 900000;
 			// The status item is 35 points wide.
 			statusItem = NSStatusBar.SystemStatusBar.CreateStatusItem(35);
 			statusItem.Menu = mnuStatus;
@@ -37,28 +37,28 @@ namespace FindYourMac
 			{
 				// For example, h=0, m=15, s=0 gives 900 seconds, times 1000 gives 900000 ms. More
 				// than about 596 hours overflows the int milliseconds.
-				p = int.Parse(NSUserDefaults.StandardUserDefaults["h"].ToString()) * 3600 +
+				period = int.Parse(NSUserDefaults.StandardUserDefaults["h"].ToString()) * 3600 +
 					int.Parse(NSUserDefaults.StandardUserDefaults["m"].ToString()) * 60 +
 						int.Parse(NSUserDefaults.StandardUserDefaults["s"].ToString());
-				p = checked(p * 1000);
-				Console.WriteLine("Period: " + p.ToString());
+				period = checked(period * 1000);
+				Console.WriteLine("Period: " + period.ToString());
 			}
-			catch { p = 900000; }
-			if(t == null)
+			catch { period = 900000; }
+			if(timer == null)
 			{
 				// One beacon is sent at launch, before the first timer tick.
-				t = new System.Timers.Timer(p);
-				t.Elapsed += delegate {
+				timer = new System.Timers.Timer(period);
+				timer.Elapsed += delegate {
 					// Elapsed runs on a thread-pool thread, which needs its own autorelease pool;
-					// sb runs on the main thread, whose run loop the location manager and the
-					// alerts need.
+					// sendBeacon runs on the main thread, whose run loop the location manager and
+					// the alerts need.
 					using(var pool = new NSAutoreleasePool())
 					{
-						InvokeOnMainThread(sb);
+						InvokeOnMainThread(sendBeacon);
 					}
 				};
-				t.Start();
-				sb();
+				timer.Start();
+				sendBeacon();
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace FindYourMac
 		[Export("doSendBeacon:")]
 		private void doSendBeacon(NSObject sender)
 		{
-			sb();
+			sendBeacon();
 		}
 
 		[Export("viewPastLocations:")]
@@ -95,7 +95,7 @@ namespace FindYourMac
 		/// until the app is restarted.
 		/// </summary>
 		[Export("sendb:")]
-		private void sb()
+		private void sendBeacon()
 		{
 			try 
 			{
@@ -104,9 +104,9 @@ namespace FindYourMac
 			catch(Exception e)
 			{
 				MainClass.MsgBox("Error", e.Message);
-				if(t != null)
+				if(timer != null)
 				{
-					t.Dispose();
+					timer.Dispose();
 				}
 			}
 		}
@@ -115,10 +115,10 @@ namespace FindYourMac
 		{
 			Console.WriteLine("Cleaning up AppDelegate...");
 			FindYourMacInterface.clmgr?.StopUpdatingLocation();
-			if(t != null) 
+			if(timer != null) 
 			{
-				t.Stop();
-				t = null;
+				timer.Stop();
+				timer = null;
 			}
 		}
 
